@@ -83,6 +83,7 @@ namespace 听啪啪音乐伴侣
 				{
                     components.Dispose();
 				}
+				si.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -509,7 +510,7 @@ namespace 听啪啪音乐伴侣
 		private void tt_Tick(object sender, EventArgs e)
 		{
             //不透明度
-			if (this.Opacity <=1)
+			if (this.Opacity <1)
                 this.Opacity += m_dblOpacityIncrement;
 		}
 
