@@ -786,7 +786,7 @@ namespace 听啪啪音乐伴侣
 		///<returns>返回歌曲地址</returns>
 		private string TrueMusic(string strMusic)
 		{
-			int i = strMusic.LastIndexOf("http://",strMusic.Length,strMusic.Length);
+			int i = strMusic.LastIndexOf("http://",strMusic.Length-1,strMusic.Length);
 			return strMusic.Substring(i,strMusic.Length-i);
 		}
 		/// <summary>

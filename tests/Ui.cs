@@ -55,6 +55,38 @@ static class Ui
 		if (err != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(err).Throw();
 	}
 
+	static string songs;
+
+	/// <summary>
+	/// 搜索服务替身,歌曲目录是测试自己生成的:33 首"月亮NN.mp3",两首 love,一首"太阳.mp3",一首 .rm;
+	/// 程序经代理设置连到它
+	/// </summary>
+	public static string Songs()
+	{
+		if (songs == null)
+		{
+			songs = Path.Combine(Path.GetTempPath(), "apc-songs-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(songs);
+			for (int i = 1; i <= 33; i++)
+				File.WriteAllText(Path.Combine(songs, "月亮" + i.ToString("00") + ".mp3"), "ID3 moon " + i);
+			foreach (string name in new string[] { "Love_Song.mp3", "love.wma", "太阳.mp3", "童年.rm" })
+				File.WriteAllText(Path.Combine(songs, name), "ID3 " + name);
+			int port = FreePort();
+			new SearchServer.SearchServer(songs, port);
+			System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + port);
+		}
+		return songs;
+	}
+
+	public static int FreePort()
+	{
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
 	public static object Get(object o, string name)
 	{
 		return o.GetType().GetField(name, Any).GetValue(o);
