@@ -350,6 +350,7 @@ namespace 听啪啪音乐伴侣
             this.ApcList.Name = "ApcList";
             this.ApcList.Size = new System.Drawing.Size(351, 170);
             this.ApcList.TabIndex = 15;
+            this.ApcList.DoubleClick += new System.EventHandler(this.ApcList_DoubleClick);
             // 
             // ApcUrl
             // 
@@ -993,6 +994,7 @@ namespace 听啪啪音乐伴侣
 						wRequest = System.Net.WebRequest.Create(TempDown);
 						System.Net.WebResponse wResponse = wRequest.GetResponse();
 						long ss=wResponse.ContentLength;
+						wResponse.Close();
 						apc_status_1.Text="连接成功..开始下载..";
 						pbar.Value=0;
 						// The bar counts bytes, so each Read adds its byte count to Value.
@@ -1006,9 +1008,8 @@ namespace 听啪啪音乐伴侣
 						sfd.Title = "请选择文件存放的位置";
 						filename=CurrentFileName;
 						sfd.FileName=filename.Substring(filename.LastIndexOf("/")+1,filename.Length-filename.LastIndexOf("/")-1);
-						sfd.ShowDialog(this);
-						filename=sfd.FileName;
-						// Cancelling the dialog leaves FileName empty, and nothing is fetched.
+						filename=sfd.ShowDialog(this)==DialogResult.OK ? sfd.FileName : "";
+						// A cancelled dialog leaves filename empty, and nothing is fetched.
 						if(filename!="")
 						{
 							//获得流

@@ -126,16 +126,18 @@ static class Ui
 	}
 
 	/// <summary>
-	/// 下一个弹出的对话框(主窗体以外的窗体)出现时交给 how 应答
+	/// 下一个弹出的对话框(此刻还没有打开的窗体)出现时交给 how 应答
 	/// </summary>
 	public static void Answer(Action<Form> how)
 	{
+		System.Collections.Generic.List<Form> open = new System.Collections.Generic.List<Form>();
+		foreach (Form d in Application.OpenForms) open.Add(d);
 		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
 		t.Interval = 100;
 		t.Tick += delegate
 		{
 			foreach (Form d in Application.OpenForms)
-				if (!(d is Apc_Player) && d.Visible)
+				if (!open.Contains(d) && d.Visible)
 				{
 					t.Stop();
 					t.Dispose();
