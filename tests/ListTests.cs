@@ -14,7 +14,7 @@ public class ListTests
 	const string BUSY = "对不起，当前正在下载文件．";
 
 	/// <summary>
-	/// 搜索 word 并选中第 index 条
+	/// 搜索 word 并像用户点击那样选中第 index 条(焦点离开输入框)
 	/// </summary>
 	static ListBox Search(Apc_Player f, string word, int index)
 	{
@@ -22,6 +22,7 @@ public class ListTests
 		Ui.Get<TextBox>(f, "ApcUrl").Text = word;
 		Ui.Get<Button>(f, "ApcSearch").PerformClick();
 		ListBox list = Ui.Get<ListBox>(f, "ApcList");
+		list.Focus();
 		list.SelectedIndex = index;
 		return list;
 	}
