@@ -66,6 +66,7 @@ namespace 听啪啪音乐伴侣
 		private System.Windows.Forms.MenuItem MenuPauseCurrent;
 
 		double m_dblOpacityIncrement=0.1; 
+		private delegate int AddItem(object item);
 
 		public Apc_Player()
 		{
@@ -808,8 +809,8 @@ namespace 听啪啪音乐伴侣
 		/// </summary>
 		private void GetUrlList()
 		{
-				//清空列表
-				ApcList.Items.Clear();
+				//清空列表(列表和状态栏都在界面线程上改,Mono 的控件不能从搜索线程直接改)
+				ApcList.Invoke(new MethodInvoker(ApcList.Items.Clear));
 				bool hasnext=false;
 				short p=0;
 				while (hasnext==false)
@@ -837,7 +838,7 @@ namespace 听啪啪音乐伴侣
 						if(IsMusic(url_u.Substring(0,k))==true)
 						{
 							Application.DoEvents();
-							ApcList.Items.Add(TrueMusic(url_u.Substring(0,k)));
+							ApcList.Invoke(new AddItem(ApcList.Items.Add),new object[]{TrueMusic(url_u.Substring(0,k))});
 							round=round+1;
 						}
 						url_u=url_u.Substring(k,url_u.Length-k);
@@ -850,10 +851,17 @@ namespace 听啪啪音乐伴侣
 					if (round==0)
 						hasnext=true;
 				}
+				this.Invoke(new MethodInvoker(SearchDone));
+				Searching=false;
+		}
+		/// <summary>
+		/// 搜索完毕,显示结果数
+		/// </summary>
+		private void SearchDone()
+		{
 				this.apc_status_1.Text="搜索完毕!共找到 "+ApcList.Items.Count.ToString()+" 条结果!";
 				this.ApcSearch.Enabled=true;
 				this.ApcSearch.Text="搜索";
-				Searching=false;
 		}
 
 		private bool PlayMusic(string strUrl)
@@ -980,9 +988,15 @@ namespace 听啪啪音乐伴侣
 		/// </summary>
 		private void DownFile()
 		{
+			//下载线程把下载交给界面线程做(Mono 的控件和对话框不能从别的线程直接改;读流时有 DoEvents,界面照常响应)
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new MethodInvoker(DownFile));
+				return;
+			}
 			if (TempDown!="")
 			{
-				// Downloading is set here, on the download thread, not by the menu handlers that
+				// Downloading is set here, in DownFile, not by the menu handlers that
 				// start it.
 				if(this.Downloading==false)
 				{

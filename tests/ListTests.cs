@@ -124,14 +124,15 @@ public class ListTests
 	/// </summary>
 	static void Download(Apc_Player f, string menu, string path)
 	{
+		bool asked = false;
 		Ui.Answer(delegate(Form d)
 		{
+			asked = Ui.Get<bool>(f, "Downloading");
 			if (path == null) d.Close();
 			else Ui.Accept(d, path);
 		});
 		Ui.Click(f, menu);
-		Assert.True(Ui.Wait(() => Ui.Get<bool>(f, "Downloading")));
-		Assert.True(Ui.Wait(() => !Ui.Get<bool>(f, "Downloading")));
+		Assert.True(Ui.Wait(() => asked && !Ui.Get<bool>(f, "Downloading")));
 	}
 
 	[Fact]

@@ -21,7 +21,7 @@ static class Ui
 	{
 		string ico = Path.Combine(Application.StartupPath, "sys.ico");
 		if (!File.Exists(ico))
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sys.ico"), ico);
+			File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Apc_Player).Assembly.Location), "sys.ico"), ico);
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ static class Ui
 	}
 
 	/// <summary>
-	/// 下一个弹出的对话框(此刻还没有打开的窗体)出现时交给 how 应答
+	/// 下一个弹出的对话框(此刻还没有打开的窗体)出现时,在它自己的线程上交给 how 应答
 	/// </summary>
 	public static void Answer(Action<Form> how)
 	{
@@ -141,7 +141,7 @@ static class Ui
 				{
 					t.Stop();
 					t.Dispose();
-					how(d);
+					d.BeginInvoke(new MethodInvoker(delegate { how(d); }));
 					return;
 				}
 		};
