@@ -65,7 +65,7 @@ public class SearchTests
 	[Fact]
 	public void CancelStopsASearchThatGetsNoAnswer()
 	{
-		System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, Ui.FreePort());
+		System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		silent.Start();
 		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
 		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);

@@ -38,11 +38,6 @@ namespace SearchServer
 			listener.BeginGetContext(new AsyncCallback(OnRequest),null);
 		}
 
-		public void Stop()
-		{
-			listener.Close();
-		}
-
 		private void OnRequest(IAsyncResult ar)
 		{
 			HttpListenerContext c;
