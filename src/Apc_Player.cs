@@ -67,6 +67,8 @@ namespace 听啪啪音乐伴侣
 
 		double m_dblOpacityIncrement=0.1; 
 		private delegate int AddItem(object item);
+		private delegate string GetText();
+		private delegate DialogResult ShowMessage(string text,string caption,MessageBoxButtons buttons,MessageBoxIcon icon);
 
 		public Apc_Player()
 		{
@@ -539,7 +541,7 @@ namespace 听啪啪音乐伴侣
 			{
 				// With nothing selected, SelectedIndex is -1 and the indexer throws. The catch
 				// turns that into the "not selected" message.
-				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString().ToLower();
+				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString();
 				// More than 10 characters keeps the Substring calls in PlayMusic in range.
 				if (strselect.Length>10)
 				{
@@ -567,7 +569,7 @@ namespace 听啪啪音乐伴侣
 		{
 			try
 			{
-				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString().ToLower();
+				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString();
 				if (strselect.Length>10)
 				{
 					PlayMusic(strselect);
@@ -592,7 +594,7 @@ namespace 听啪啪音乐伴侣
 		{
 			try
 			{
-				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString().ToLower();
+				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString();
 				if (strselect.Length>10)
 				{
 					PlayMusic(strselect);
@@ -619,7 +621,7 @@ namespace 听啪啪音乐伴侣
 		{
 			try
 			{
-				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString().ToLower();
+				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString();
 				if (strselect.Length>10)
 				{
 					PlayMusic(strselect);
@@ -740,6 +742,7 @@ namespace 听啪啪音乐伴侣
 								  exitItem
 							  }
 				);
+			si.DoubleClick-=new EventHandler(ShowMainForm);
 			si.DoubleClick+=new EventHandler(ShowMainForm);
 			si.ContextMenu=scm;
 		}
@@ -762,6 +765,7 @@ namespace 听啪啪音乐伴侣
 			string wResponseString = wReader.ReadToEnd().ToString();
 			wReader.Close();
 			wStream.Close();
+			wResponse.Close();
 			return (wResponseString);
 		}
 		/// <summary>
@@ -769,7 +773,7 @@ namespace 听啪啪音乐伴侣
 		/// </summary>
 		private bool IsMusic(string strMusic)
 		{
-			string ss=strMusic.Substring(strMusic.Length-10,10).ToLower();
+			string ss=strMusic.Substring(Math.Max(strMusic.Length-10,0)).ToLower();
 			if(ss.IndexOf(".mp3")>0 || ss.IndexOf(".wma")>0 ||
 				ss.IndexOf(".wmv")>0 || ss.IndexOf(".asf")>0 ||
 				ss.IndexOf(".asx")>0 || ss.IndexOf(".dat")>0 ||
@@ -817,8 +821,21 @@ namespace 听啪啪音乐伴侣
 				{
 					// One result page per request. p is the result offset and steps by 30, so
 					// requests go 0, 30, 60 until a page adds no song links.
-					string url="http://mp3.baidu.com/m?rn=&tn=baidump3&ct=134217728&word="+To16(ApcUrl.Text)+"&lm=-1&pn="+p.ToString();
-					string url_u=GetHttp(url);
+					string url="http://mp3.baidu.com/m?rn=&tn=baidump3&ct=134217728&word="+To16((string)ApcUrl.Invoke(new GetText(delegate{return ApcUrl.Text;})))+"&lm=-1&pn="+p.ToString();
+					string url_u;
+					try
+					{
+						url_u=GetHttp(url);
+					}
+					catch(System.Net.WebException w)
+					{
+						//取消搜索时线程被中止,不提示
+						if (Searching==false)
+							throw;
+						//连不上搜索服务:提示出错,结束搜索
+						this.Invoke(new ShowMessage(System.Windows.Forms.MessageBox.Show),new object[]{w.Message,"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information});
+						break;
+					}
 					int i = url_u.IndexOf("http://");
 					int j=url_u.Length;
 					int k=0;
@@ -835,6 +852,9 @@ namespace 听啪啪音乐伴侣
 						// from the link start.
 						url_u= url_u.Substring(i, j-i);
 						k=url_u.IndexOfAny(cc,0,url_u.Length);
+						//页尾的链接后面没有分隔符
+						if (k<0)
+							k=url_u.Length;
 						if(IsMusic(url_u.Substring(0,k))==true)
 						{
 							Application.DoEvents();
@@ -872,7 +892,7 @@ namespace 听啪啪音乐伴侣
 				System.Windows.Forms.MessageBox.Show("哈,真不好意思,为了稳定,暂时不支持RM,RAM格式! \n\n敬请期待 听啪啪音乐伴侣V3.0版!"," 听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 			else
 			{
-				Player.URL=strMusic;
+				Player.URL=strUrl;
 				Player.BringToFront();
 			}
 			return true;
@@ -924,7 +944,11 @@ namespace 听啪啪音乐伴侣
 		/// </summary>
 		private void OtherMenu_4_Click(object sender, System.EventArgs e)
 		{
-			System.Windows.Forms.Clipboard.SetDataObject(ApcList.Items[ApcList.SelectedIndex].ToString(),true);
+			if (ApcList.SelectedIndex<0)
+				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
+					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
+			else
+				System.Windows.Forms.Clipboard.SetDataObject(ApcList.Items[ApcList.SelectedIndex].ToString(),true);
 		}
 		#region 下载方法
 		/// <summary>
@@ -953,7 +977,7 @@ namespace 听啪啪音乐伴侣
 		{
 			try
 			{
-				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString().ToLower();
+				string strselect=ApcList.Items[ApcList.SelectedIndex].ToString();
 				if (strselect.Length>10)
 				{
 					if (this.Downloading==false)
@@ -1012,7 +1036,8 @@ namespace 听啪啪音乐伴侣
 						apc_status_1.Text="连接成功..开始下载..";
 						pbar.Value=0;
 						// The bar counts bytes, so each Read adds its byte count to Value.
-						pbar.Maximum=(int)ss;
+						// The server may send no length (-1): the bar then stays at 0.
+						pbar.Maximum=(int)Math.Max(ss,0);
 						pbar.Visible=true;
 						ApcList.Height=156;
 						//WebClient操作
@@ -1029,8 +1054,11 @@ namespace 听啪啪音乐伴侣
 							//获得流
 							System.IO.Stream stream = wClient.OpenRead(TempDown);
 							System.IO.StreamReader sr = new System.IO.StreamReader(stream);
-							//声明数组
-							byte[] btContent = new byte[(int)checked((uint)ss)];
+							//声明数组(没有长度时整个读进内存)
+							System.IO.MemoryStream ms = new System.IO.MemoryStream();
+							if (ss<0)
+								stream.CopyTo(ms);
+							byte[] btContent = ss<0 ? ms.ToArray() : new byte[(int)checked((uint)ss)];
 							System.Int32 iStart = btContent.Length;
 							System.Int32 newBytes = 0;
 							System.Int32 total;
@@ -1054,7 +1082,7 @@ namespace 听啪啪音乐伴侣
 								tt=(int)ss/1024;
 								apc_status_1.Text="连接成功..开始下载.."+kb.ToString()+"/"+tt.ToString()+"KB";
 							}
-							System.IO.FileStream fstream = new System.IO.FileStream(filename,System.IO.FileMode.OpenOrCreate);
+							System.IO.FileStream fstream = new System.IO.FileStream(filename,System.IO.FileMode.Create);
 							fstream.Write(btContent,0,btContent.Length);
 							fstream.Flush();
 							stream.Close();

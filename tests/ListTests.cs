@@ -51,7 +51,7 @@ public class ListTests
 		{
 			ListBox list = Search(f, "love", 1);
 			Ui.Click(f, "MenuPlayCurrent");
-			Assert.Equal(SearchServer.SearchServer.SONG_HOST.ToLower() + "love_song.mp3", Url(f));
+			Assert.Equal(SearchServer.SearchServer.SONG_HOST + "Love_Song.mp3", Url(f));
 
 			list.SelectedIndex = 0;
 			Ui.Click(f, "OtherMenu_1");
@@ -60,7 +60,7 @@ public class ListTests
 
 			list.SelectedIndex = 1;
 			Ui.Call(list, "OnDoubleClick", EventArgs.Empty);
-			Assert.Equal(SearchServer.SearchServer.SONG_HOST.ToLower() + "love_song.mp3", Url(f));
+			Assert.Equal(SearchServer.SearchServer.SONG_HOST + "Love_Song.mp3", Url(f));
 		});
 	}
 
@@ -102,7 +102,9 @@ public class ListTests
 	{
 		Ui.OnForm(delegate(Apc_Player f)
 		{
-			Search(f, "love", 1);
+			ListBox list = Search(f, "love", -1);
+			Assert.Equal(NOT_SELECTED, MessageOf(f, "OtherMenu_4"));
+			list.SelectedIndex = 1;
 			Ui.Click(f, "OtherMenu_4");
 			Assert.Equal(SearchServer.SearchServer.SONG_HOST + "Love_Song.mp3", Clipboard.GetText());
 		});
@@ -164,6 +166,27 @@ public class ListTests
 			Download(f, "MenuDownCurrent", path);
 			Assert.Equal(File.ReadAllBytes(Path.Combine(Ui.Songs(), "Love_Song.mp3")), File.ReadAllBytes(path));
 		});
+	}
+
+	[Fact]
+	public void DownloadWithoutLengthWritesSong()
+	{
+		System.Net.IWebProxy before = Ui.Serve("ID3 no length");
+		try
+		{
+			Ui.OnForm(delegate(Apc_Player f)
+			{
+				ListBox list = Ui.Get<ListBox>(f, "ApcList");
+				list.SelectedIndex = list.Items.Add("http://songs.test/no-length.mp3");
+				string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mp3");
+				Download(f, "OtherMenu_3", path);
+				Assert.Equal("ID3 no length", File.ReadAllText(path));
+			});
+		}
+		finally
+		{
+			System.Net.WebRequest.DefaultWebProxy = before;
+		}
 	}
 
 	[Fact]

@@ -96,6 +96,61 @@ public class SearchTests
 		}
 	}
 
+	/// <summary>
+	/// 搜索 word;10 秒后还在搜索就取消,搜索线程死掉时不一直等
+	/// </summary>
+	static void Search(Apc_Player f, string word)
+	{
+		Button search = Ui.Get<Button>(f, "ApcSearch");
+		Ui.Get<TextBox>(f, "ApcUrl").Text = word;
+		Timer t = new Timer();
+		t.Interval = 10000;
+		t.Tick += delegate { t.Stop(); if (search.Text == "取消") search.PerformClick(); };
+		t.Start();
+		search.PerformClick();
+		t.Stop();
+	}
+
+	[Fact]
+	public void SearchThatCannotConnectShowsErrorAndEnds()
+	{
+		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
+		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + Ui.FreePort());
+		try
+		{
+			Ui.OnForm(delegate(Apc_Player f)
+			{
+				string message = null;
+				Ui.Answer(delegate(Form d) { message = Ui.Message(d); d.Close(); });
+				Search(f, "月亮");
+				Assert.NotNull(message);
+				Assert.Equal("搜索", Ui.Get<Button>(f, "ApcSearch").Text);
+			});
+		}
+		finally
+		{
+			System.Net.WebRequest.DefaultWebProxy = before;
+		}
+	}
+
+	[Fact]
+	public void SearchSkipsShortLinksAndKeepsLinkAtPageEnd()
+	{
+		System.Net.IWebProxy before = Ui.Serve("<script>var h='http://';</script><a href=\"http://songs.test/a.mp3\">a</a> http://songs.test/b.mp3", "");
+		try
+		{
+			Ui.OnForm(delegate(Apc_Player f)
+			{
+				Search(f, "a");
+				Assert.Equal(new string[] { "http://songs.test/a.mp3", "http://songs.test/b.mp3" }, Items(f));
+			});
+		}
+		finally
+		{
+			System.Net.WebRequest.DefaultWebProxy = before;
+		}
+	}
+
 	[Fact]
 	public void IsMusicKnowsTheSongExtensions()
 	{

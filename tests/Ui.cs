@@ -78,6 +78,32 @@ static class Ui
 		return songs;
 	}
 
+	/// <summary>
+	/// 不送 Content-Length 的 HTTP 服务:依次送出 bodies(最后一个一直重复),程序经代理设置连到它;返回原来的代理
+	/// </summary>
+	public static System.Net.IWebProxy Serve(params string[] bodies)
+	{
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		Thread th = new Thread(delegate()
+		{
+			for (int n = 0; ; n++)
+				using (System.Net.Sockets.TcpClient c = l.AcceptTcpClient())
+				{
+					Stream s = c.GetStream();
+					string head = "";
+					while (!head.EndsWith("\r\n\r\n")) head += (char)s.ReadByte();
+					byte[] b = System.Text.Encoding.UTF8.GetBytes("HTTP/1.0 200 OK\r\n\r\n" + bodies[Math.Min(n, bodies.Length - 1)]);
+					s.Write(b, 0, b.Length);
+				}
+		});
+		th.IsBackground = true;
+		th.Start();
+		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
+		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port);
+		return before;
+	}
+
 	public static int FreePort()
 	{
 		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);

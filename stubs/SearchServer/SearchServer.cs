@@ -1,6 +1,6 @@
 // 替身:MP3 搜索服务和存放歌曲的主机.程序经 http_proxy 设置连到这里,代码里的地址不用改.
 // 搜索页(/m?...&word=关键字&pn=偏移)列出文件名含关键字的歌曲地址,每页至多 30 条;
-// 其它地址按最后一段文件名(不分大小写)送出该歌曲文件,带 Content-Length.
+// 其它地址按最后一段文件名(分大小写,和一般的主机一样)送出该歌曲文件,带 Content-Length.
 using System;
 using System.IO;
 using System.Net;
@@ -109,7 +109,7 @@ namespace SearchServer
 		private string FindSong(string name)
 		{
 			foreach(string f in Directory.GetFiles(folder))
-				if(string.Equals(Path.GetFileName(f),name,StringComparison.OrdinalIgnoreCase))
+				if(Path.GetFileName(f)==name)
 					return f;
 			return null;
 		}
