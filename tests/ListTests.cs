@@ -171,22 +171,14 @@ public class ListTests
 	[Fact]
 	public void DownloadWithoutLengthWritesSong()
 	{
-		System.Net.IWebProxy before = Ui.Serve("ID3 no length");
-		try
+		Ui.OnForm(Ui.Serve("ID3 no length"), delegate(Apc_Player f)
 		{
-			Ui.OnForm(delegate(Apc_Player f)
-			{
-				ListBox list = Ui.Get<ListBox>(f, "ApcList");
-				list.SelectedIndex = list.Items.Add("http://songs.test/no-length.mp3");
-				string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mp3");
-				Download(f, "OtherMenu_3", path);
-				Assert.Equal("ID3 no length", File.ReadAllText(path));
-			});
-		}
-		finally
-		{
-			System.Net.WebRequest.DefaultWebProxy = before;
-		}
+			ListBox list = Ui.Get<ListBox>(f, "ApcList");
+			list.SelectedIndex = list.Items.Add("http://songs.test/no-length.mp3");
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mp3");
+			Download(f, "OtherMenu_3", path);
+			Assert.Equal("ID3 no length", File.ReadAllText(path));
+		});
 	}
 
 	[Fact]

@@ -67,11 +67,9 @@ public class SearchTests
 	{
 		System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		silent.Start();
-		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
-		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
 		try
 		{
-			Ui.OnForm(delegate(Apc_Player f)
+			Ui.OnForm("http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port, delegate(Apc_Player f)
 			{
 				Button search = Ui.Get<Button>(f, "ApcSearch");
 				Ui.Get<TextBox>(f, "ApcUrl").Text = "月亮";
@@ -91,7 +89,6 @@ public class SearchTests
 		}
 		finally
 		{
-			System.Net.WebRequest.DefaultWebProxy = before;
 			silent.Stop();
 		}
 	}
@@ -114,41 +111,25 @@ public class SearchTests
 	[Fact]
 	public void SearchThatCannotConnectShowsErrorAndEnds()
 	{
-		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
-		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + Ui.FreePort());
-		try
+		Ui.OnForm("http://127.0.0.1:" + Ui.FreePort(), delegate(Apc_Player f)
 		{
-			Ui.OnForm(delegate(Apc_Player f)
-			{
-				string message = null;
-				Ui.Answer(delegate(Form d) { message = Ui.Message(d); d.Close(); });
-				Search(f, "月亮");
-				Assert.NotNull(message);
-				Assert.Equal("搜索", Ui.Get<Button>(f, "ApcSearch").Text);
-			});
-		}
-		finally
-		{
-			System.Net.WebRequest.DefaultWebProxy = before;
-		}
+			string message = null;
+			Ui.Answer(delegate(Form d) { message = Ui.Message(d); d.Close(); });
+			Search(f, "月亮");
+			Assert.NotNull(message);
+			Assert.Equal("搜索", Ui.Get<Button>(f, "ApcSearch").Text);
+		});
 	}
 
 	[Fact]
 	public void SearchSkipsShortLinksAndKeepsLinkAtPageEnd()
 	{
-		System.Net.IWebProxy before = Ui.Serve("<script>var h='http://';</script><a href=\"http://songs.test/a.mp3\">a</a> http://songs.test/b.mp3", "");
-		try
+		string page = "<script>var h='http://';</script><a href=\"http://songs.test/a.mp3\">a</a> http://songs.test/b.mp3";
+		Ui.OnForm(Ui.Serve(page, ""), delegate(Apc_Player f)
 		{
-			Ui.OnForm(delegate(Apc_Player f)
-			{
-				Search(f, "a");
-				Assert.Equal(new string[] { "http://songs.test/a.mp3", "http://songs.test/b.mp3" }, Items(f));
-			});
-		}
-		finally
-		{
-			System.Net.WebRequest.DefaultWebProxy = before;
-		}
+			Search(f, "a");
+			Assert.Equal(new string[] { "http://songs.test/a.mp3", "http://songs.test/b.mp3" }, Items(f));
+		});
 	}
 
 	[Fact]

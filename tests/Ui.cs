@@ -55,6 +55,17 @@ static class Ui
 		if (err != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(err).Throw();
 	}
 
+	/// <summary>
+	/// 同上,其间程序经代理 proxy 连网,之后恢复原来的代理
+	/// </summary>
+	public static void OnForm(string proxy, Action<Apc_Player> body)
+	{
+		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
+		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(proxy);
+		try { OnForm(body); }
+		finally { System.Net.WebRequest.DefaultWebProxy = before; }
+	}
+
 	static string songs;
 
 	/// <summary>
@@ -79,9 +90,9 @@ static class Ui
 	}
 
 	/// <summary>
-	/// 不送 Content-Length 的 HTTP 服务:依次送出 bodies(最后一个一直重复),程序经代理设置连到它;返回原来的代理
+	/// 不送 Content-Length 的 HTTP 服务:依次送出 bodies(最后一个一直重复);返回它的地址,作代理用
 	/// </summary>
-	public static System.Net.IWebProxy Serve(params string[] bodies)
+	public static string Serve(params string[] bodies)
 	{
 		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		l.Start();
@@ -99,9 +110,7 @@ static class Ui
 		});
 		th.IsBackground = true;
 		th.Start();
-		System.Net.IWebProxy before = System.Net.WebRequest.DefaultWebProxy;
-		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port);
-		return before;
+		return "http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
 	}
 
 	public static int FreePort()
