@@ -6,7 +6,7 @@ using Xunit;
 using 听啪啪音乐伴侣;
 
 /// <summary>
-/// 列表上的播放、下载、复制、清空(J3, J4, J8, J9, J11, J12)
+/// 列表上的播放、下载、复制、清空
 /// </summary>
 public class ListTests
 {

@@ -6,7 +6,7 @@ using Xunit;
 using 听啪啪音乐伴侣;
 
 /// <summary>
-/// 窗体、播放器菜单、托盘和关于(J1, J5-J7, J10, J13-J16)
+/// 窗体、播放器菜单、托盘和关于
 /// </summary>
 public class PlayerTests
 {

@@ -6,7 +6,7 @@ using Xunit;
 using 听啪啪音乐伴侣;
 
 /// <summary>
-/// 搜索(J2)和它依赖的规则
+/// 搜索和它依赖的规则
 /// </summary>
 public class SearchTests
 {
