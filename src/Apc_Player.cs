@@ -694,8 +694,7 @@ namespace 听啪啪音乐伴侣
 		/// </summary>
 		private void ApcUrl_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// Compares the key name, so only the Enter key starts a search.
-			if (e.KeyCode.ToString()=="Enter")
+			if (e.KeyCode==Keys.Enter)
 			{
 				if (this.ApcUrl.Text=="")
 				{
@@ -762,7 +761,7 @@ namespace 听啪啪音乐伴侣
 			System.IO.Stream wStream = wResponse.GetResponseStream();
 			// Decodes the page with the system ANSI code page, not UTF-8.
 			System.IO.StreamReader wReader = new System.IO.StreamReader(wStream, System.Text.Encoding.Default);
-			string wResponseString = wReader.ReadToEnd().ToString();
+			string wResponseString = wReader.ReadToEnd();
 			wReader.Close();
 			wStream.Close();
 			wResponse.Close();
@@ -937,7 +936,7 @@ namespace 听啪啪音乐伴侣
 		private void MenuCopyCurrent_Click(object sender, System.EventArgs e)
 		{
 			// Passing true keeps the text on the clipboard after the program exits.
-			System.Windows.Forms.Clipboard.SetDataObject(Player.URL.ToString(),true);
+			System.Windows.Forms.Clipboard.SetDataObject(Player.URL,true);
 		}
 		/// <summary>
 		/// 复制列表中的文件
@@ -958,8 +957,8 @@ namespace 听啪啪音乐伴侣
 		{
 			if (this.Downloading==false)
 			{
-				CurrentFileName=Player.URL.ToString();
-				TempDown=Player.URL.ToString();
+				CurrentFileName=Player.URL;
+				TempDown=Player.URL;
 				WhichDown=1;
 				Thread pp = new Thread(new ThreadStart(DownFile));
 				pp.Start();
@@ -1058,7 +1057,7 @@ namespace 听啪啪音乐伴侣
 							System.IO.MemoryStream ms = new System.IO.MemoryStream();
 							if (ss<0)
 								stream.CopyTo(ms);
-							byte[] btContent = ss<0 ? ms.ToArray() : new byte[(int)checked((uint)ss)];
+							byte[] btContent = ss<0 ? ms.ToArray() : new byte[ss];
 							System.Int32 iStart = btContent.Length;
 							System.Int32 newBytes = 0;
 							System.Int32 total;
