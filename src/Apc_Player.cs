@@ -504,8 +504,6 @@ namespace 听啪啪音乐伴侣
 			tt.Start();
 			Fx=this.Width;
 			Fy=this.Height;
-            //搜索线程
-			Thread pp = new Thread(new ThreadStart(GetUrlList));
 		}
 		/// <summary>
 		/// The form starts at opacity 0 and gains 0.1 every 25 ms, so it reaches full opacity after
@@ -553,7 +551,7 @@ namespace 听啪啪音乐伴侣
 						"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 			}
-			catch(Exception ee)
+			catch(Exception)
 			{
 				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
 					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -580,7 +578,7 @@ namespace 听啪啪音乐伴侣
 						"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 			}
-			catch(Exception ee)
+			catch(Exception)
 			{
 				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
 					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -608,7 +606,7 @@ namespace 听啪啪音乐伴侣
 						"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 			}
-			catch(Exception ee)
+			catch(Exception)
 			{
 				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
 					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -632,7 +630,7 @@ namespace 听啪啪音乐伴侣
 						"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 			}
-			catch(Exception ee)
+			catch(Exception)
 			{
 				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
 					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -1000,7 +998,7 @@ namespace 听啪啪音乐伴侣
 						"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
 			}
-			catch(Exception ee)
+			catch(Exception)
 			{
 				System.Windows.Forms.MessageBox.Show("对不起,您还没有在列表中选择!",
 					"听啪啪 提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -1052,7 +1050,6 @@ namespace 听啪啪音乐伴侣
 						{
 							//获得流
 							System.IO.Stream stream = wClient.OpenRead(TempDown);
-							System.IO.StreamReader sr = new System.IO.StreamReader(stream);
 							//声明数组(没有长度时整个读进内存)
 							System.IO.MemoryStream ms = new System.IO.MemoryStream();
 							if (ss<0)
@@ -1085,7 +1082,6 @@ namespace 听啪啪音乐伴侣
 							fstream.Write(btContent,0,btContent.Length);
 							fstream.Flush();
 							stream.Close();
-							sr.Close();
 							fstream.Close();
 							ApcList.Height=170;
 							pbar.Visible=false;
